@@ -40,7 +40,7 @@ namespace Common
             if (condition != null)
             {
                 string whereItems = " where 1=1";
-                sql += whereItems + whereSql;
+                sql = sql.Replace(" order by", whereItems + whereSql + " order by");
                 sql_count += whereItems;
             }
             int count = AccessDBUtil.ExecuteScalar(sql_count);  //执行求取产品总数量语文

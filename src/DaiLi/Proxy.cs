@@ -201,7 +201,7 @@ namespace DaiLi
             var optionsPtr = Marshal.AllocCoTaskMem(optionStructSize * options.Length);
             for (var i = 0; i < options.Length; ++i)
             {
-                var opt = new IntPtr(optionsPtr.ToInt32() + (i * optionStructSize));
+                var opt = new IntPtr(optionsPtr.ToInt64() + (i * optionStructSize));
                 Marshal.StructureToPtr(options[i], opt, false);
             }
 
