@@ -19,13 +19,10 @@ namespace System.Data.OleDb
 
     public class OleDbParameter
     {
+        // The name and type go unused: parameters are bound by position, SQLite takes the value's type.
         public OleDbParameter(string name, OleDbType dataType)
         {
-            ParameterName = name;
-            OleDbType = dataType;
         }
-        public string ParameterName { get; set; }
-        public OleDbType OleDbType { get; set; }
         public object Value { get; set; }
     }
 
