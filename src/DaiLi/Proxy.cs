@@ -218,7 +218,8 @@ namespace DaiLi
             if (returnValue == 0) returnValue = Marshal.GetLastWin32Error();
             Marshal.FreeCoTaskMem(optionsPtr);
             Marshal.FreeCoTaskMem(ipcoListPtr);
-            // Both blocks are freed before throwing. A failure with error code 0 returns false
+            for (var i = 1; i < options.Length; ++i) Marshal.FreeHGlobal(options[i].m_Value.m_StringPtr);
+            // All blocks and strings are freed before throwing. A failure with error code 0 returns false
             // without throwing.
             if (returnValue > 0) throw new Win32Exception(Marshal.GetLastWin32Error());
 
