@@ -105,9 +105,9 @@ namespace DaiLi
         /**
          *  获取代理地址字符串
          */
-        public String GetProxyConfig(Boolean hh)
+        public String GetProxyConfig(Boolean withHttp)
         {
-            if (hh) return String.Format("http://{0}:{1}", IP, Port);
+            if (withHttp) return String.Format("http://{0}:{1}", IP, Port);
             else return String.Format("{0}:{1}", IP, Port);
         }
 
