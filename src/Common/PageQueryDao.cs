@@ -174,7 +174,7 @@ namespace Common
                 // An empty table has no row 0, so the exception is caught and false is returned.
                 // The very first insert therefore always goes ahead.
                 Product model = Row2Product(ds.Tables["ds"].Rows[0]);
-                if (model.Url.ToString() == url)
+                if (model.Url == url)
                 {
                     return true;
                 }

@@ -208,7 +208,7 @@ namespace DaiLi
             proxyOptions.options = optionsPtr;
 
             // and then make a pointer out of the whole list
-            var ipcoListPtr = Marshal.AllocCoTaskMem((Int32)proxyOptions.dwSize);
+            var ipcoListPtr = Marshal.AllocCoTaskMem(proxyOptions.dwSize);
             Marshal.StructureToPtr(proxyOptions, ipcoListPtr, false);
 
             // and finally, call the API method!
