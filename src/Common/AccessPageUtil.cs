@@ -9,9 +9,9 @@ namespace Common
     public static class AccessPageUtil
     {
         /// <summary>
-        /// 每页条数，与PageQueryDao.getProducts交给Page的一致
+        /// 每页条数，PageQueryDao.getProducts也用它构造Page
         /// </summary>
-        private const int PageSize = 100;
+        internal const int PageSize = 100;
 
         /// <summary>
         /// 查询一页数据：按sql的顺序，从第curPageIndex*100行起最多100行

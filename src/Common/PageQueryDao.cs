@@ -46,7 +46,7 @@ namespace Common
             int count = AccessDBUtil.ExecuteScalar(sql_count);  //执行求取产品总数量语文
 
             // Each page holds 100 records.
-            Page page = new Page(count, 100);   //构造Page实例对象
+            Page page = new Page(count, AccessPageUtil.PageSize);   //构造Page实例对象
             // If TotalPage is 0 because there are no records, this step gives -1 and the next
             // check raises it to 0. Any page past the end lands on the last page.
             if (curPageIndex >= page.TotalPage)   //修正当前页码值
